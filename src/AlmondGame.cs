@@ -87,7 +87,7 @@ public class AlmondGame : GameBase {
         
         // Turning Dummy001 off and on again restarts it, replaying its animation. If the child is
         // missing, the tap does nothing.
-        Transform  result = almond.transform.Find("Dummy001");
+        Transform  result = almond.transform.GetChild(0).Find("Dummy001");
         if (result != null) {
             result.gameObject.SetActive(false);
             result.gameObject.SetActive(true);

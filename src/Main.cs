@@ -84,7 +84,7 @@ public class Main : MonoBehaviour
             GameType gameType = (GameType)Singleton<ConfigTableManager>.Single.GameData.GameType[id];
             //需要更换游戏
             bool needSwitchGame = false;
-            // Palette, starry sky, sound and almond targets always rebuild the game, even if the
+            // Palette, starry sky, sound, almond and irises targets always rebuild the game, even if the
             // same game is running. A T-shirt target rebuilds only when another game type is
             // active; otherwise its model node is added to the running game.
             switch (gameType)
@@ -103,10 +103,7 @@ public class Main : MonoBehaviour
                     break;
                 case GameType.Irises:
                     {
-                        // Irises switches directly and leaves needSwitchGame false, so the else
-                        // branch below then adds the same child node to the new game a second
-                        // time.
-                        SwitchGame(tracker);
+                        needSwitchGame = true;
                         break;
                     }
                 case GameType.Tshirt:
