@@ -344,7 +344,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             ForEachActive(b => !b.m_Started, b => { b.m_Started = true; Call(b, "Start"); });
             while (s_FixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
@@ -378,7 +377,6 @@ namespace UnityEngine
             FlushDestroyed();
             s_Invokes.Clear();
             Time.time = s_FixedTime = 0;
-            Time.frameCount = 0;
             Input.Reset();
         }
 

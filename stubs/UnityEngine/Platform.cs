@@ -23,7 +23,6 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => touches[index];
-        public static bool GetMouseButton(int button) => s_Held[button];
         public static bool GetMouseButtonDown(int button) => s_Held[button] && !s_WasHeld[button];
         public static bool GetMouseButtonUp(int button) => !s_Held[button] && s_WasHeld[button];
         public static void SetMouseButton(int button, bool held) => s_Held[button] = held;
@@ -46,7 +45,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float fixedDeltaTime => 0.02f;
     }
 

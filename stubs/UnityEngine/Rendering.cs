@@ -201,8 +201,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public class Collider : Behaviour { }
@@ -250,7 +248,7 @@ namespace UnityEngine
                     if (near <= far && near < best)
                     {
                         best = near;
-                        hit = new RaycastHit { collider = box, distance = near, point = ray.GetPoint(near) };
+                        hit = new RaycastHit { collider = box };
                     }
                 }
             }
