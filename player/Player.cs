@@ -131,10 +131,10 @@ public class Player
                         () => target.GetComponent<IPointerDownHandler>()?.OnPointerDown(down),
                         () => target.GetComponent<IPointerUpHandler>()?.OnPointerUp(up));
                     break;
-                case "touch": Mouse(0, true, F(1), F(2)); break;
+                case "touch":
                 case "move": Mouse(0, true, F(1), F(2)); break;
                 case "up": Mouse(0, false, F(1), F(2)); break;
-                case "pinch": Mouse(1, true, F(1), F(2)); break;
+                case "pinch":
                 case "pinchmove": Mouse(1, true, F(1), F(2)); break;
                 case "pinchup": Mouse(1, false, F(1), F(2)); break;
                 case "camera":

@@ -97,7 +97,6 @@ namespace UnityEngine
                 }
                 return m_Material;
             }
-            set => m_Material = value;
         }
     }
 
