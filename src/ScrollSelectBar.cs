@@ -85,13 +85,15 @@ public class ScrollSelectBar : MonoBehaviour, IPointerDownHandler,IPointerUpHand
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        // Moves of more than 10 px either way count as swipes and do nothing here; only
+        // Moves of more than 10 px either way count as swipes and step the selection; only
         // near-stationary releases are treated as clicks.
         if (eventData.position.x - m_PointerDownPos.x > 10)
         {
+            ToRight();
         }
         else if(eventData.position.x - m_PointerDownPos.x < -10)
         {
+            ToLeft();
         }
         else
         {

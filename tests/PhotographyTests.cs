@@ -49,6 +49,20 @@ public class PhotographyTests
     }
 
     [Fact]
+    public void SwipesStepTheBarBetweenPhotoAndVideo()
+    {
+        var player = new Player("Main", 1080, 1920);
+        player.Run("pointer " + Bar + " 700 320 400 320");
+        Assert.True(player.Find("Canvas/Photography(Clone)/Start/Video1").activeSelf);
+        Assert.Equal(1f, player.Find(Bar + "/Items/Video").GetComponent<Text>().color.a);
+        player.Run("pointer " + Bar + " 700 320 400 320");
+        Assert.True(player.Find("Canvas/Photography(Clone)/Start/Video1").activeSelf);
+        player.Run("pointer " + Bar + " 400 320 700 320");
+        Assert.True(player.Find("Canvas/Photography(Clone)/Start/Photo").activeSelf);
+        Assert.False(player.Find("Canvas/Photography(Clone)/Start/Video1").activeSelf);
+    }
+
+    [Fact]
     public void RecordingStopsByItselfAfter15Seconds()
     {
         var player = new Player("Main", 1080, 1920);
