@@ -11,7 +11,7 @@ public class GameTests
     const string Swatches = "Canvas/GameLayer/PaletteGame(Clone)/Board/Sel";
     const string Pens = "Canvas/GameLayer/DrawInStarrySkyGame(Clone)/PenNode";
 
-    static Color FlowerColor(Player player) => player.Find("DetailTouchModel/Sunflower(Clone)/Flower").GetComponent<Renderer>().sharedMaterial.color;
+    static Color PartColor(Player player, string part = "Flower") => player.Find("DetailTouchModel/Sunflower(Clone)/" + part).GetComponent<Renderer>().sharedMaterial.color;
 
     [Fact]
     public void PaletteGamePaintsTheTappedPartWithTheChosenSwatchAndCancelRestoresIt()
@@ -23,14 +23,14 @@ public class GameTests
         Assert.Equal(new[] { true, false, false, false, false, false }, Selected());
         Assert.Equal(new Color(230 * 0.00392f, 110 * 0.00392f, 30 * 0.00392f), swatches[1].GetPaletteColor());
         Assert.Equal("灵魂的火焰", player.Find("Canvas/GameLayer/PaletteGame(Clone)/Title").GetComponent<Text>().text);
-        var original = FlowerColor(player);
         Run(player, "touch 540 600", "up 540 600");
-        Assert.Equal(swatches[0].GetPaletteColor(), FlowerColor(player));
-        Run(player, "click " + Swatches + "/PaletteSelector(Clone)#2", "touch 540 600", "up 540 600");
+        Assert.Equal(swatches[0].GetPaletteColor(), PartColor(player));
+        Run(player, "click " + Swatches + "/PaletteSelector(Clone)#2", "touch 540 420", "up 540 420");
         Assert.Equal(new[] { false, false, true, false, false, false }, Selected());
-        Assert.Equal(swatches[2].GetPaletteColor(), FlowerColor(player));
+        Assert.Equal(swatches[2].GetPaletteColor(), PartColor(player, "Stem"));
         player.Run("click Canvas/GameLayer/PaletteGame(Clone)/Btn2");
-        Assert.Equal(original, FlowerColor(player));
+        Assert.Equal(Color.white, PartColor(player));
+        Assert.Equal(Color.white, PartColor(player, "Stem"));
         Run(player, "lost Sunflower", "found Bedroom");
         Assert.Equal("文森特在阿尔勒的卧室", player.Find("Canvas/GameLayer/PaletteGame(Clone)/Title").GetComponent<Text>().text);
     }
@@ -41,10 +41,9 @@ public class GameTests
         var player = new Player("Main", 1080, 1920);
         player.Run("found Sunflower");
         var model = player.Find("DetailTouchModel").transform;
-        var original = FlowerColor(player);
         Run(player, "touch 540 600", "move 640 600", "up 640 600");
         Assert.Equal(310, model.localEulerAngles.y, 1);
-        Assert.Equal(original, FlowerColor(player));
+        Assert.Equal(Color.white, PartColor(player));
         Run(player, "pinch 540 600", "pinchmove 3000 3000");
         Assert.Equal(5, model.localScale.x, 3);
         Run(player, "pinchmove 1 1", "pinchup 1 1");
@@ -56,9 +55,8 @@ public class GameTests
     {
         var player = new Player("Main", 1080, 1920);
         player.Run("found Sunflower");
-        var original = FlowerColor(player);
         player.Run("pointer Canvas/GameLayer/PaletteGame(Clone)/Title 540 600 540 600");
-        Assert.Equal(original, FlowerColor(player));
+        Assert.Equal(Color.white, PartColor(player));
     }
 
     [Fact]
