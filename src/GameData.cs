@@ -20,7 +20,7 @@ public class GameData
         string[] configLines = configData.Split('\n');
         for (int iRow = 0; iRow < configLines.Length; iRow++)
         {
-            string line = configLines[iRow];
+            string line = configLines[iRow].TrimEnd('\r');
             // Reading stops at the first empty line, and rows after 2 are ignored.
             if (line == string.Empty)
             {
@@ -71,8 +71,11 @@ public class GameData
     private string GetTxtFilePath(string fileName)
     {
         string path = "file://" + Application.streamingAssetsPath + "/jx/ConfigTable/" + fileName;             // for pc  
-        // Points inside the installed package's assets.
-        path = "jar:file://" + Application.dataPath + "!/assets/jx/ConfigTable/" + fileName;                    // for android
+        // On Android it points inside the installed package's assets.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            path = "jar:file://" + Application.dataPath + "!/assets/jx/ConfigTable/" + fileName;                    // for android
+        }
 
         return path;
     }
@@ -87,19 +90,8 @@ public class GameData
 
         }
         byte[] bytes = www.bytes;
-        int length = bytes.Length;
-        byte[] newbytes = new byte[length / 2];  // remove 0
-
-        // Keeps bytes at even offsets only, so 10 input bytes give 5.
-        for (int i = 0; i < length; i++)
-        {
-            if (i % 2 == 0)
-            {
-
-                newbytes[i / 2] = bytes[i];
-            }
-        }
         www.Dispose();
-        return Encoding.UTF8.GetString(newbytes);
+        // The tables are saved as UTF-16LE.
+        return Encoding.Unicode.GetString(bytes);
     }
 }

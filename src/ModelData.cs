@@ -21,7 +21,7 @@ public class ModelData
         string[] configLines = configData.Split('\n');
         for (int iRow = 0; iRow < configLines.Length; iRow++)
         {
-            string line = configLines[iRow];
+            string line = configLines[iRow].TrimEnd('\r');
             // Stops at the first empty line, and rows after 3 are ignored.
             if (line == string.Empty)
             {
@@ -72,7 +72,10 @@ public class ModelData
     private string GetTxtFilePath(string fileName)
     {
         string path = "file://" + Application.streamingAssetsPath + "/jx/ConfigTable/" + fileName;             // for pc  
-        path = "jar:file://" + Application.dataPath + "!/assets/jx/ConfigTable/" + fileName;                    // for android
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            path = "jar:file://" + Application.dataPath + "!/assets/jx/ConfigTable/" + fileName;                    // for android
+        }
 
         return path;
     }
@@ -87,19 +90,8 @@ public class ModelData
 
         }
         byte[] bytes = www.bytes;
-        int length = bytes.Length;
-        byte[] newbytes = new byte[length / 2];  // remove 0
-
-        // Odd-offset bytes are dropped, so 6 bytes become 3.
-        for (int i = 0; i < length; i++)
-        {
-            if (i % 2 == 0)
-            {
-
-                newbytes[i / 2] = bytes[i];
-            }
-        }
         www.Dispose();
-        return Encoding.UTF8.GetString(newbytes);
+        // The tables are saved as UTF-16LE.
+        return Encoding.Unicode.GetString(bytes);
     }
 }

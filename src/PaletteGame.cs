@@ -37,7 +37,8 @@ public class PaletteGame : GameBase
     private List<Renderer> m_RendererList = new List<Renderer>();
 
 
-    Color m_OriginCol = Color.white;
+    // Each painted part's colour before its first paint, at the part's index in m_RendererList.
+    List<Color> m_OriginColList = new List<Color>();
 
     public static PaletteGame Create(string gameName, RectTransform parent)
     {
@@ -80,9 +81,8 @@ public class PaletteGame : GameBase
         var n = m_RendererList.Count;
         for (int i = 0; i < n; i++)
         {
-            // Every renderer painted so far returns to the single colour saved from the first
-            // paint.
-            m_RendererList[i].material.color = m_OriginCol;
+            // Every renderer painted so far returns to the colour it had before its first paint.
+            m_RendererList[i].material.color = m_OriginColList[i];
         }
     }
 
@@ -114,15 +114,13 @@ public class PaletteGame : GameBase
     {
         if (m_IsSelectColor)
         {
-            // White doubles as "not recorded yet", so a model whose first painted part is white
-            // gets recorded again at the next paint.
-            if (m_OriginCol == Color.white)
+            // A part painted several times is recorded once, with its colour before the first paint.
+            if (!m_RendererList.Contains(renderer))
             {
-                m_OriginCol = renderer.material.color;
+                m_OriginColList.Add(renderer.material.color);
+                m_RendererList.Add(renderer);
             }
             renderer.material.color = m_CurSelectColor;
-            // A part painted several times is added once per paint.
-            m_RendererList.Add(renderer);
         }
     }
 

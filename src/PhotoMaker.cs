@@ -18,7 +18,7 @@ public class PhotoMaker : Singleton<PhotoMaker>
     /// </summary>
     public void Play(string imgName)
     {
-        CaptureCamera(imgName, Camera.main, new Rect(0, 0, Screen.width, Screen.height));
+        GameObject.Destroy(CaptureCamera(imgName, Camera.main, new Rect(0, 0, Screen.width, Screen.height)));
     }
 
     /// <summary>

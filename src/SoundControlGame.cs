@@ -200,6 +200,7 @@ public class SoundControlGame : GameBase
 
         if (m_MicRecord != null)
         {
+            Microphone.End(m_DeviceName);
             Destroy(m_MicRecord);
             m_MicRecord = null;
         }

@@ -89,8 +89,8 @@ public class TouchEventAdapter : MonoBehaviour
                 {
                     case TouchPhase.Began:
 
-                        // A touch that starts over UI is ignored, but Moved and Ended events still
-                        // fire for it and are not guarded.
+                        // A touch that starts over UI is ignored; as with the mouse, moves are reported
+                        // only while a touch that started outside UI is held.
                         if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
                         {
                             SingleTouchBegan(touch.position);
@@ -100,7 +100,10 @@ public class TouchEventAdapter : MonoBehaviour
                     case TouchPhase.Stationary:
                         break;
                     case TouchPhase.Moved:
-                        SingleTouchMove(touch.position);
+                        if (m_IsSingleTouching)
+                        {
+                            SingleTouchMove(touch.position);
+                        }
                         break;
                     case TouchPhase.Ended:
                         SingleTouchEnd(touch.position);

@@ -25,8 +25,9 @@ public class GameTests
         Assert.Equal("灵魂的火焰", player.Find("Canvas/GameLayer/PaletteGame(Clone)/Title").GetComponent<Text>().text);
         Run(player, "touch 540 600", "up 540 600");
         Assert.Equal(swatches[0].GetPaletteColor(), PartColor(player));
-        Run(player, "click " + Swatches + "/PaletteSelector(Clone)#2", "touch 540 420", "up 540 420");
+        Run(player, "click " + Swatches + "/PaletteSelector(Clone)#2", "touch 540 600", "up 540 600", "touch 540 420", "up 540 420");
         Assert.Equal(new[] { false, false, true, false, false, false }, Selected());
+        Assert.Equal(swatches[2].GetPaletteColor(), PartColor(player));
         Assert.Equal(swatches[2].GetPaletteColor(), PartColor(player, "Stem"));
         player.Run("click Canvas/GameLayer/PaletteGame(Clone)/Btn2");
         Assert.Equal(Color.white, PartColor(player));
@@ -176,6 +177,8 @@ public class GameTests
         player.Wait(20);
         Assert.All(birds, b => Assert.True(b == null));
         Assert.Equal(All<DynamicBoneCollider>(), bone.m_Colliders);
+        player.Run("found Sunflower");
+        Assert.Equal(0, Microphone.GetPosition(Microphone.devices[0]));
     }
 
     [Theory]

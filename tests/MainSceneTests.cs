@@ -21,10 +21,14 @@ public class MainSceneTests
     [Fact]
     public void ConfigTableHeaderEndsAtAnEmptyCellBlankCellsCountAsZeroAndAnEmptyLineEndsIt()
     {
-        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "config-test", "assets", "jx", "ConfigTable")).FullName;
-        File.WriteAllBytes(Path.Combine(folder, "GameData.cfg"), Encoding.Unicode.GetBytes("EnName\tA\tB\t\tC\nGameType\t1\t\t5\n\nModelId\t7\t8\t9\n"));
+        // A desktop build reads StreamingAssets/, here tables saved with Windows line endings.
+        var package = Directory.CreateTempSubdirectory("config-test").FullName;
+        var folder = Directory.CreateDirectory(Path.Combine(package, "StreamingAssets", "jx", "ConfigTable")).FullName;
+        File.WriteAllBytes(Path.Combine(folder, "GameData.cfg"), Encoding.Unicode.GetBytes("EnName\tA\tB\t\tC\r\nGameType\t1\t\t5\r\n\r\nModelId\t7\t8\t9\r\n"));
+        File.WriteAllBytes(Path.Combine(folder, "ModelData.cfg"), Encoding.Unicode.GetBytes("Id\t7\t8\r\nName\t向日葵\t卧室\r\nResPath\tPrefabs/A\tPrefabs/B\r\n"));
         var installed = Application.dataPath;
-        Application.dataPath = Path.GetFullPath(Path.Combine(folder, "../../.."));
+        Application.dataPath = package;
+        Application.platform = RuntimePlatform.WindowsEditor;
         try
         {
             var data = new GameData();
@@ -32,10 +36,14 @@ public class MainSceneTests
             Assert.Equal(1, data.GameType["A"]);
             Assert.Equal(0, data.GameType["B"]);
             Assert.Empty(data.ModelId);
+            var models = new ModelData();
+            Assert.Equal("卧室", models.CnName[8]);
+            Assert.Equal("Prefabs/B", models.ResPath[8]);
         }
         finally
         {
             Application.dataPath = installed;
+            Application.platform = RuntimePlatform.Android;
         }
     }
 

@@ -49,7 +49,10 @@ namespace UnityEngine
         }
 
         /// <summary>How many samples game time has written into the clip since Start.</summary>
-        public static int GetPosition(string deviceName) => s_Clip == null ? 0 : (int)((Time.time - s_StartTime) * s_Clip.frequency) % s_Clip.samples;
+        public static int GetPosition(string deviceName) => s_Clip is null ? 0 : (int)((Time.time - s_StartTime) * s_Clip.frequency) % s_Clip.samples;
+
+        /// <summary>Stops the recording; destroying its clip alone does not.</summary>
+        public static void End(string deviceName) => s_Clip = null;
 
         static float[] ReadWav(string file)
         {

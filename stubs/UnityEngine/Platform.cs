@@ -1,5 +1,5 @@
 // Stand-in for Unity's input, screen, time, application and logging classes, and for the phone's Java side
-// (part of the engine stand-in). The host sets the input, the screen size and the data folder.
+// (part of the engine stand-in). The host sets the input, the screen size, the data folder and the platform.
 using System;
 using System.IO;
 using System.Linq;
@@ -53,11 +53,11 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
-        /// <summary>The installed package: the build output folder, whose assets/ holds the streaming assets.</summary>
+        /// <summary>The installed package: the build output folder, whose assets/ holds the streaming assets (StreamingAssets/ on a desktop).</summary>
         public static string dataPath { get; set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => dataPath + "/assets";
+        public static string streamingAssetsPath => dataPath + (platform == RuntimePlatform.Android ? "/assets" : "/StreamingAssets");
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
     }
 
