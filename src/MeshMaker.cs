@@ -18,7 +18,7 @@ public class MeshMaker : MonoBehaviour
 
     GameObject m_CurMakeMeshObj;//当前生成的网格
 
-    Mesh m_m_CurMakeMesh;//当前实例化的网格实例
+    Mesh m_CurMakeMesh;//当前实例化的网格实例
 
     List<Vector3> m_MakeMeshVertices;
 
@@ -44,11 +44,11 @@ public class MeshMaker : MonoBehaviour
         tempMeshGo.transform.position = Vector3.zero;
         m_CurMakeMeshObj = tempMeshGo;
         //新建MeshFilter
-        var mesh_Meshilter = tempMeshGo.AddComponent<MeshFilter>();
+        var meshFilter = tempMeshGo.AddComponent<MeshFilter>();
         //新建meshrender
-        var mesh_Meshrender = tempMeshGo.AddComponent<MeshRenderer>();
+        tempMeshGo.AddComponent<MeshRenderer>();
         //圈定新建网格
-        m_m_CurMakeMesh = mesh_Meshilter.mesh;
+        m_CurMakeMesh = meshFilter.mesh;
         //新增顶点
 
 
@@ -66,7 +66,7 @@ public class MeshMaker : MonoBehaviour
         m_MakeMeshVertices.Add(newPoint1);
         m_MakeMeshVertices.Add(newPoint2);
         //给Mesh赋值
-        m_m_CurMakeMesh.vertices = m_MakeMeshVertices.ToArray();
+        m_CurMakeMesh.vertices = m_MakeMeshVertices.ToArray();
 
         //赋值Mesh的Index
         m_MakeMeshTriangles.Add(m_CurMeshDrawSquares * 2 + 1);
@@ -75,11 +75,11 @@ public class MeshMaker : MonoBehaviour
         m_MakeMeshTriangles.Add(m_CurMeshDrawSquares * 2 + 1);
         m_MakeMeshTriangles.Add(m_CurMeshDrawSquares * 2 + 2);
         m_MakeMeshTriangles.Add(m_CurMeshDrawSquares * 2 + 3);
-        m_m_CurMakeMesh.triangles = m_MakeMeshTriangles.ToArray();
+        m_CurMakeMesh.triangles = m_MakeMeshTriangles.ToArray();
 
-        m_m_CurMakeMesh.RecalculateBounds();
-        m_m_CurMakeMesh.RecalculateNormals();
-        m_m_CurMakeMesh.RecalculateTangents();
+        m_CurMakeMesh.RecalculateBounds();
+        m_CurMakeMesh.RecalculateNormals();
+        m_CurMakeMesh.RecalculateTangents();
 
 
 
