@@ -45,7 +45,7 @@ public class LaunchImage : MonoBehaviour
         }
         // Picks whichever artwork aspect is nearer; e.g. 1080x1920 gives 1.78, which matches 16:9
         // exactly, so the short image is kept.
-        float curScale = (float)longBgHeight / (float)longBgWidth;
+        float curScale = (float)longBgHeight / longBgWidth;
         var distanceToLong = Mathf.Abs(longBgScale - curScale);
         var distanceToShort = Mathf.Abs(shortBgScale - curScale);
         if (distanceToLong > distanceToShort)

@@ -43,7 +43,7 @@ public class Main : MonoBehaviour
         m_HelpBtn.onClick.AddListener(OnClikHelp);
         m_Photography = Photography.Create(transform as RectTransform);
 
-        var launchImage = LaunchImage.Create(transform as RectTransform, OnLaunchImageDestroy);
+        LaunchImage.Create(transform as RectTransform, OnLaunchImageDestroy);
 
         InitImageTargetList();
     }

@@ -68,7 +68,7 @@ public class PhotoMaker : Singleton<PhotoMaker>
         // This relies on an Android Java class, so it can only work on Android builds.
         using (AndroidJavaObject javaObject = new AndroidJavaObject("com.jx.photocompressor.PhotoCompressor_Main"))
         {
-            string path = javaObject.Call<string>("SavePhoto", fileName);
+            javaObject.Call<string>("SavePhoto", fileName);
         }
     }
 }

@@ -139,8 +139,8 @@ public class SoundControlGame : GameBase
         float l = Helper.GetRandom(30, 70);
         // Polar coordinates give radius 10–100 and angle 30–70°; z is negative so in camera space
         // the point lies in front of the camera.
-        float x = r * Mathf.Cos(Mathf.PI / 180 * l);
-        float z = -r * Mathf.Sin(Mathf.PI / 180 * l);
+        float x = r * Mathf.Cos(Mathf.Deg2Rad * l);
+        float z = -r * Mathf.Sin(Mathf.Deg2Rad * l);
         float y = Helper.GetRandom(5, 30);
 
         Vector3 pos1 = new Vector3(x, y, z);
