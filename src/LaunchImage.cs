@@ -30,22 +30,22 @@ public class LaunchImage : MonoBehaviour
     private void Init(Action<LaunchImage> dispearEvent)
     {
         m_DispearEvent = dispearEvent;
-        var longBgWidth = Screen.width;
-        var longBgHeight = Screen.height;
+        var screenWidth = Screen.width;
+        var screenHeight = Screen.height;
         //长版图的比例
         float longBgScale = 2436.0f / 1125.0f;
         //短版图比例
         float shortBgScale = 16.0f / 9.0f;
         // Portrait and landscape are compared the same way by always taking the longer side as
         // height.
-        if (longBgHeight < longBgWidth)
+        if (screenHeight < screenWidth)
         {
-            longBgWidth = Screen.height;
-            longBgHeight = Screen.width;
+            screenWidth = Screen.height;
+            screenHeight = Screen.width;
         }
         // Picks whichever artwork aspect is nearer; e.g. 1080x1920 gives 1.78, which matches 16:9
         // exactly, so the short image is kept.
-        float curScale = (float)longBgHeight / longBgWidth;
+        float curScale = (float)screenHeight / screenWidth;
         var distanceToLong = Mathf.Abs(longBgScale - curScale);
         var distanceToShort = Mathf.Abs(shortBgScale - curScale);
         if (distanceToLong > distanceToShort)

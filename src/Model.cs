@@ -30,7 +30,7 @@ public class Model : MonoBehaviour
     protected Vector3 m_SingleTouchPos;
     protected float m_DoubleTouchDis;
     protected bool m_IsAllowTouch;
-    protected TouchEventAdapter m_TouchEventManager;
+    protected TouchEventAdapter m_TouchEventAdapter;
     protected Transform m_SelfTr;
 
     protected Action<Model> m_DieEvent;
@@ -50,9 +50,9 @@ public class Model : MonoBehaviour
         // The id must exist in the model table's resource paths, or this lookup fails.
         var modelPath = config.ResPath[m_ModelId];
         m_ModelNode = Instantiate(Resources.Load<GameObject>(modelPath), m_SelfTr).transform;
-        m_TouchEventManager = gameObject.AddComponent<TouchEventAdapter>();
-        m_TouchEventManager.SetSingleTouchEvent(OnSingleTouchBegan, OnSingleTouchMoved, OnSingleTouchEnded);
-        m_TouchEventManager.SetDoubleTouchEvent(OnDoubleTouchBegan, OnDoubleTouchMoved, OnDoubleTouchEnded);
+        m_TouchEventAdapter = gameObject.AddComponent<TouchEventAdapter>();
+        m_TouchEventAdapter.SetSingleTouchEvent(OnSingleTouchBegan, OnSingleTouchMoved, OnSingleTouchEnded);
+        m_TouchEventAdapter.SetDoubleTouchEvent(OnDoubleTouchBegan, OnDoubleTouchMoved, OnDoubleTouchEnded);
     }
 
     protected virtual void Update()
@@ -75,7 +75,7 @@ public class Model : MonoBehaviour
             //计算偏移量
             float offset = pos.x - m_SingleTouchPos.x;
 
-            RoundY(offset);
+            RotateY(offset);
             m_SingleTouchPos = pos;
         }
     }
@@ -86,7 +86,7 @@ public class Model : MonoBehaviour
         {
             //计算偏移量
             float offset = pos.x - m_SingleTouchPos.x;
-            RoundY(offset);
+            RotateY(offset);
             m_SingleTouchPos = pos;
             //这里判断一下是不是点击，很小范围内不让旋转则为点击
             var distanceX = m_SingleTouchBeganPos.x - pos.x;
@@ -172,7 +172,7 @@ public class Model : MonoBehaviour
     }
 
 
-    protected virtual void RoundY(float v)
+    protected virtual void RotateY(float v)
     {
         var originAngle = transform.localEulerAngles.y;
         // Dragging right turns the model the other way round Y at half a degree per pixel; X and Z

@@ -106,8 +106,8 @@ public class PaletteGame : GameBase
         m_Model = DetailTouchModel.Create(config.ModelId[m_GameName], OnTouchModelDetail, null);
         // Places the model 0.2 in front of and 0.05 below the camera at load time; it does not
         // follow the camera afterwards.
-        var dir = Camera.main.transform.localToWorldMatrix.MultiplyPoint(new Vector3(0, -0.05f, 0.2f));
-        m_Model.transform.position = dir;
+        var modelPos = Camera.main.transform.localToWorldMatrix.MultiplyPoint(new Vector3(0, -0.05f, 0.2f));
+        m_Model.transform.position = modelPos;
     }
 
     void OnTouchModelDetail(Renderer renderer)

@@ -105,13 +105,13 @@ public class ScrollSelectBar : MonoBehaviour, IPointerDownHandler,IPointerUpHand
                 // Each item's hit box is one offset wide and the bar's height tall, centred on the
                 // item and converted to screen space through the canvas camera.
                 Vector3 leftBottom = m_GobjList[i].transform.localToWorldMatrix.MultiplyPoint(new Vector3(-m_ItemOffsetX * 0.5f, -height * 0.5f));
-                Vector3 leftBottom2 = m_Cam.WorldToScreenPoint(leftBottom);
+                Vector3 leftBottomScreen = m_Cam.WorldToScreenPoint(leftBottom);
 
                 Vector3 rightTop = m_GobjList[i].transform.localToWorldMatrix.MultiplyPoint(new Vector3(m_ItemOffsetX * 0.5f, height * 0.5f));
-                Vector3 rightTop2 = m_Cam.WorldToScreenPoint(rightTop);
+                Vector3 rightTopScreen = m_Cam.WorldToScreenPoint(rightTop);
 
-                if (eventData.position.x > leftBottom2.x && eventData.position.x < rightTop2.x
-                    && eventData.position.y > leftBottom2.y && eventData.position.y < rightTop2.y)
+                if (eventData.position.x > leftBottomScreen.x && eventData.position.x < rightTopScreen.x
+                    && eventData.position.y > leftBottomScreen.y && eventData.position.y < rightTopScreen.y)
                 {
                     Debug.Log("点击到item" + i);
                     ScrollToIndex(i);

@@ -136,17 +136,17 @@ public class SoundControlGame : GameBase
     {
         //极坐标
         float r = Helper.GetRandom(10, 100);
-        float l = Helper.GetRandom(30, 70);
+        float angle = Helper.GetRandom(30, 70);
         // Polar coordinates give radius 10–100 and angle 30–70°; z is negative so in camera space
         // the point lies in front of the camera.
-        float x = r * Mathf.Cos(Mathf.Deg2Rad * l);
-        float z = -r * Mathf.Sin(Mathf.Deg2Rad * l);
+        float x = r * Mathf.Cos(Mathf.Deg2Rad * angle);
+        float z = -r * Mathf.Sin(Mathf.Deg2Rad * angle);
         float y = Helper.GetRandom(5, 30);
 
-        Vector3 pos1 = new Vector3(x, y, z);
-        Vector3 pos2 = Camera.main.cameraToWorldMatrix.MultiplyPoint(pos1);
+        Vector3 posInCamera = new Vector3(x, y, z);
+        Vector3 posInWorld = Camera.main.cameraToWorldMatrix.MultiplyPoint(posInCamera);
 
-        return pos2;
+        return posInWorld;
     }
 
     private Vector3 GetRandomPosInWorld()
