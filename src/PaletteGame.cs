@@ -136,8 +136,7 @@ public class PaletteGame : GameBase
         {
             if (colArr[i].Length > 0)
             {
-                var col = colArr[i].Replace(")", string.Empty);
-                col = colArr[i].Replace("(", string.Empty);
+                var col = colArr[i].Replace("(", string.Empty);
                 var rgb = col.Split(',');
                 // Turns 0-255 components into 0-1; e.g. 255 gives about 0.9996.
                 var nColor = new Color(float.Parse(rgb[0]) * 0.0039200f, float.Parse(rgb[1]) * 0.0039200f, float.Parse(rgb[2]) * 0.0039200f);
